@@ -1,0 +1,56 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.IO.Compression;
+using System.Net;
+
+namespace BT_Bootstrapper
+{
+    public static class Program
+    {
+        static string CurrentDirectory { get; } = Environment.CurrentDirectory;
+        static string ZipLocation { get; } = $@"{CurrentDirectory}\BT_Home.zip";
+        static string DirectoryLocaction { get; } = $@"{CurrentDirectory}\BT_Home";
+
+        private static void DeleteDirectories(bool DeleteZip = true, bool DeleteDirectory = true)
+        {
+            if (DeleteZip && File.Exists(ZipLocation)) File.Delete(ZipLocation);
+            if (DeleteDirectory && Directory.Exists(DirectoryLocaction)) Directory.Delete(DirectoryLocaction, true);
+        }
+        private static void Wc_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
+        {
+            if (e.Cancelled || e.Error != null)
+            {
+                var Error = e.Error;
+                if (Error != null)
+                {
+                    Logger.Log(Error.Message, Logger.LogType.Error);
+                }
+            }
+            if (File.Exists(ZipLocation))
+            {
+                ZipFile.ExtractToDirectory(ZipLocation, CurrentDirectory);
+                DeleteDirectories(true, false);
+                Logger.Log("Thanh cong...", Logger.LogType.Info);
+            }
+            else
+            {
+                Logger.Log("File da bi ma hoa....", Logger.LogType.Info);
+            }
+        }
+        private static void Main(string[] args)
+        {
+            Console.Title = "Bootstrapper Bai Tap";
+            Logger.Log("Dang ket noi toi server...", Logger.LogType.Info);
+            Logger.Log("Dang kiem tra file...", Logger.LogType.Info);
+            DeleteDirectories();
+            using (WebClient wc = new WebClient() { Proxy = null })
+            {
+                wc.DownloadFileAsync(new Uri("https://files.example/BT_Home.zip"), ZipLocation);
+                Logger.Log("Dang tai...");
+                wc.DownloadFileCompleted += Wc_DownloadFileCompleted;
+            }
+            Console.ReadKey();
+        }
+    }
+}
