@@ -11,6 +11,7 @@ namespace BT_Bootstrapper
         static string CurrentDirectory { get; } = Environment.CurrentDirectory;
         static string ZipLocation { get; } = $@"{CurrentDirectory}\BT_Home.zip";
         static string DirectoryLocaction { get; } = $@"{CurrentDirectory}\BT_Home";
+        static string ServerUrl { get; } = Environment.GetEnvironmentVariable("BT_HOME_URL") ?? "https://files.example/BT_Home.zip";
 
         private static void DeleteDirectories(bool DeleteZip = true, bool DeleteDirectory = true)
         {
@@ -46,7 +47,7 @@ namespace BT_Bootstrapper
             DeleteDirectories();
             using (WebClient wc = new WebClient() { Proxy = null })
             {
-                wc.DownloadFileAsync(new Uri("https://files.example/BT_Home.zip"), ZipLocation);
+                wc.DownloadFileAsync(new Uri(ServerUrl), ZipLocation);
                 Logger.Log("Dang tai...");
                 wc.DownloadFileCompleted += Wc_DownloadFileCompleted;
             }
