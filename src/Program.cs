@@ -9,8 +9,8 @@ namespace BT_Bootstrapper
     public static class Program
     {
         static string CurrentDirectory { get; } = Environment.CurrentDirectory;
-        static string ZipLocation { get; } = $@"{CurrentDirectory}\BT_Home.zip";
-        static string DirectoryLocaction { get; } = $@"{CurrentDirectory}\BT_Home";
+        static string ZipLocation { get; } = Path.Combine(CurrentDirectory, "BT_Home.zip");
+        static string DirectoryLocaction { get; } = Path.Combine(CurrentDirectory, "BT_Home");
         static string ServerUrl { get; } = Environment.GetEnvironmentVariable("BT_HOME_URL") ?? "https://files.example/BT_Home.zip";
 
         private static void DeleteDirectories(bool DeleteZip = true, bool DeleteDirectory = true)

@@ -55,9 +55,12 @@ namespace BT_Bootstrapper.Tests
                     try { new TcpClient("127.0.0.1", Port).Dispose(); break; } catch (SocketException) { Thread.Sleep(100); }
                 }
                 string Folder = Directory.CreateTempSubdirectory().FullName;
+                Directory.CreateDirectory(Path.Combine(Folder, "BT_Home"));
+                File.WriteAllText(Path.Combine(Folder, "BT_Home", "old.txt"), "stale");
+                File.WriteAllText(Path.Combine(Folder, "BT_Home.zip"), "stale");
                 string Output = Run(Folder, $"http://127.0.0.1:{Port}/BT_Home.zip", "Thanh cong...");
                 Assert.Contains("[INFO] -> Thanh cong...", Output);
-                Assert.True(File.Exists(Path.Combine(Folder, "BT_Home", "BaiTap1.txt")));
+                Assert.Equal(new[] { Path.Combine(Folder, "BT_Home", "BaiTap1.txt") }, Directory.GetFiles(Path.Combine(Folder, "BT_Home")));
                 Assert.False(File.Exists(Path.Combine(Folder, "BT_Home.zip")));
             }
             finally { Server.Kill(true); }
