@@ -27,6 +27,7 @@ namespace BT_Bootstrapper
                 {
                     Logger.Log(Error.Message, Logger.LogType.Error);
                 }
+                DeleteDirectories(true, false);
             }
             if (File.Exists(ZipLocation))
             {

@@ -65,5 +65,15 @@ namespace BT_Bootstrapper.Tests
             }
             finally { Server.Kill(true); }
         }
+
+        [Fact]
+        public void FailedDownloadLogsErrorAndLeavesNoZip()
+        {
+            string Folder = Directory.CreateTempSubdirectory().FullName;
+            string Output = Run(Folder, $"http://127.0.0.1:{FreePort()}/BT_Home.zip", "File da bi ma hoa....");
+            Assert.Contains("[ERROR] -> ", Output);
+            Assert.Contains("[INFO] -> File da bi ma hoa....", Output);
+            Assert.False(File.Exists(Path.Combine(Folder, "BT_Home.zip")));
+        }
     }
 }
