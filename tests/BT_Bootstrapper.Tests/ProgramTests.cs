@@ -44,10 +44,10 @@ namespace BT_Bootstrapper.Tests
         [Fact]
         public void StartUnpacksServedZip()
         {
-            string Stubs = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(Stubs, "stubs", "server.sh"))) Stubs = Path.GetDirectoryName(Stubs)!;
+            string Root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(Root, "stubs", "server.sh"))) Root = Path.GetDirectoryName(Root)!;
             int Port = FreePort();
-            using var Server = Process.Start("bash", $"{Path.Combine(Stubs, "stubs", "server.sh")} {Port}");
+            using var Server = Process.Start("bash", $"{Path.Combine(Root, "stubs", "server.sh")} {Port}");
             try
             {
                 for (int i = 0; i < 100; i++)
