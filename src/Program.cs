@@ -48,9 +48,9 @@ namespace BT_Bootstrapper
             DeleteDirectories();
             using (WebClient wc = new WebClient() { Proxy = null })
             {
+                wc.DownloadFileCompleted += Wc_DownloadFileCompleted;
                 wc.DownloadFileAsync(new Uri(ServerUrl), ZipLocation);
                 Logger.Log("Dang tai...");
-                wc.DownloadFileCompleted += Wc_DownloadFileCompleted;
             }
             Console.ReadKey();
         }
