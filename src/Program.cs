@@ -10,13 +10,13 @@ namespace BT_Bootstrapper
     {
         static string CurrentDirectory { get; } = Environment.CurrentDirectory;
         static string ZipLocation { get; } = Path.Combine(CurrentDirectory, "BT_Home.zip");
-        static string DirectoryLocaction { get; } = Path.Combine(CurrentDirectory, "BT_Home");
+        static string DirectoryLocation { get; } = Path.Combine(CurrentDirectory, "BT_Home");
         static string ServerUrl { get; } = Environment.GetEnvironmentVariable("BT_HOME_URL") ?? "https://files.example/BT_Home.zip";
 
         private static void DeleteDirectories(bool DeleteZip = true, bool DeleteDirectory = true)
         {
             if (DeleteZip && File.Exists(ZipLocation)) File.Delete(ZipLocation);
-            if (DeleteDirectory && Directory.Exists(DirectoryLocaction)) Directory.Delete(DirectoryLocaction, true);
+            if (DeleteDirectory && Directory.Exists(DirectoryLocation)) Directory.Delete(DirectoryLocation, true);
         }
         private static void Wc_DownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
