@@ -22,10 +22,9 @@ namespace BT_Bootstrapper
         {
             if (e.Cancelled || e.Error != null)
             {
-                var Error = e.Error;
-                if (Error != null)
+                if (e.Error != null)
                 {
-                    Logger.Log(Error.Message, Logger.LogType.Error);
+                    Logger.Log(e.Error.Message, Logger.LogType.Error);
                 }
                 DeleteDirectories(true, false);
             }
